@@ -64,7 +64,7 @@ namespace lormeTra.Controllers.App
                         var imgurls = d["img_urls"].ToString();
                         var imgids = d["img_ids"].ToString();
                         var index = 0;
-                        imgurls.Split('&').ToList().ForEach(i =>
+                        imgurls.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(i =>
                         {
                             var meeting = new UploadImageEntity()
                             {
