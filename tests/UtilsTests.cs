@@ -54,6 +54,22 @@ namespace Tests
 			await Assert.ThrowsAsync<WebException>(() => Call(new HttpPost(url, null).get));
 			await Assert.ThrowsAsync<WebException>(() => Call(new HttpPost(url, "{}").post));
 			Assert.Throws<WebException>(() => new HttpPost(url, "{}").post_sync());
+
+			// A server that drops the connection while the body is being written.
+			var dropper = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			dropper.Start();
+			var dropping = Task.Run(() =>
+			{
+				using (var client = dropper.AcceptTcpClient())
+				{
+					for (int read = 0, n = 1; read < 1000000 && n > 0; read += n) n = client.GetStream().Read(new byte[65536], 0, 65536);
+					client.Client.LingerState = new System.Net.Sockets.LingerOption(true, 0);
+				}
+			});
+			var body = "\"" + new string('x', 10000000) + "\"";
+			var posting = Call(new HttpPost("http://127.0.0.1:" + ((IPEndPoint)dropper.LocalEndpoint).Port + "/", body).post);
+			Assert.Same(posting, await Task.WhenAny(posting, Task.Delay(20000)));
+			await Assert.ThrowsAnyAsync<Exception>(() => posting);
 		}
 
 		[Fact]
@@ -65,6 +81,11 @@ namespace Tests
 
 			Assert.True(ImageHelper.GetFixedRatioImage(src, dest, 200, 200));
 			using (var image = Image.FromFile(dest)) Assert.Equal(new Size(200, 100), image.Size);
+			Assert.True(ImageHelper.GetFixedSizeImage(src, dest, 200, 200));
+			using (var image = Image.FromFile(dest)) Assert.Equal(new Size(200, 200), image.Size);
+			using (var bitmap = new Bitmap(1000, 100)) bitmap.Save(src);
+			Assert.True(ImageHelper.GetFixedRatioImage(src, dest, 200, 200));
+			using (var image = Image.FromFile(dest)) Assert.Equal(new Size(200, 20), image.Size);
 			Assert.True(ImageHelper.GetFixedSizeImage(src, dest, 200, 200));
 			using (var image = Image.FromFile(dest)) Assert.Equal(new Size(200, 200), image.Size);
 			Assert.False(ImageHelper.GetFixedRatioImage(src + ".missing", dest, 200, 200));

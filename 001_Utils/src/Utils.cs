@@ -93,8 +93,16 @@ namespace Utils
                     Stream stream = req.EndGetRequestStream(x);
                     stream.BeginWrite(bytesToSend, 0, bytesToSend.Length, (sx) =>
                         {
-                            stream.EndWrite(sx);
-                            stream.Close();
+                            try
+                            {
+                                stream.EndWrite(sx);
+                                stream.Close();
+                            }
+                            catch (Exception e)
+                            {
+                                action(null, e);
+                                return;
+                            }
                             // The response is requested only after the body write has ended and
                             // the stream is closed.
                             req.BeginGetResponse(resp =>
@@ -159,7 +167,7 @@ namespace Utils
             int toheight;
             using (Image originalImage = Image.FromFile(srcFile)) {
                 //按比例缩小  
-                if (originalImage.Width > maxWidth && originalImage.Height > maxHeight)
+                if (originalImage.Width > maxWidth || originalImage.Height > maxHeight)
                 {
                     towidth = maxWidth;
                     // Fit by width first. For example, a 1000x500 source with a 200x200 limit
@@ -201,7 +209,7 @@ namespace Utils
             using (Image originalImage = Image.FromFile(srcFile))
             {
                 //按比例缩小  
-                if (originalImage.Width > destWidth && originalImage.Height > destHeight)
+                if (originalImage.Width > destWidth || originalImage.Height > destHeight)
                 {
                     // Cropping example: a 1000x500 source with a 200x200 target gives 5 > 2.5, so
                     // the source region becomes 500x500 and is scaled to 200x200.

@@ -5,7 +5,6 @@ namespace NCrawler {
 
 	public class AutomationActions {
 		private SynchronizationContext _UiContext;
-		private AutoResetEvent _AutoReset = new AutoResetEvent(false);
 
 		public AutomationActions() {
 			// Captures the creating thread's context, so construct this on the UI thread; work is
@@ -16,8 +15,11 @@ namespace NCrawler {
 		public T Ask<T>(Func<T> request) {
 			T result = default(T);
 			this.Do(end => {
-				result = request();
-				end();
+				try {
+					result = request();
+				} finally {
+					end();
+				}
 			});
 
 			return result;
@@ -40,12 +42,13 @@ namespace NCrawler {
 				throw new InvalidCastException("Cannot call AutomationActions in the UI thread");
 
 			// Work runs asynchronously on the UI thread; the caller resumes only once the passed
-			// callback sets the event.
+			// callback sets this call's own event.
+			var autoReset = new AutoResetEvent(false);
 			this._UiContext.Post(s => action(() => {
-				this._AutoReset.Set();
+				autoReset.Set();
 			}), null); 
 
-			this._AutoReset.WaitOne();
+			autoReset.WaitOne();
 		}
 
 	}

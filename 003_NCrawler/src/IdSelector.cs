@@ -12,8 +12,10 @@ namespace NCrawler {
 		public string Id { get { return this._Id; } }
 
 		protected override IEnumerable<HtmlElement> SelectCore(HtmlDocument document) {
-			// Always yields exactly one item, even when no element has this id.
-			yield return document.GetElementById(this.Id);
+			// Yields the one element with this id, or nothing when no element has it.
+			HtmlElement element = document.GetElementById(this.Id);
+			if(element != null)
+				yield return element;
 		}
 	}
 }

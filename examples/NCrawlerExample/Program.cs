@@ -17,7 +17,7 @@ namespace NCrawlerExample {
 			form.Load += (s, e) => {
 				var actions = new AutomationActions();
 				browser.DocumentCompleted += (sender, loaded) => new Thread(() => {
-					var byId = actions.Ask(() => new IdSelector(args[1]).Select(browser.Document).Single()?.InnerText);
+					var byId = actions.Ask(() => new IdSelector(args[1]).Select(browser.Document).SingleOrDefault()?.InnerText);
 					var byClass = actions.Ask(() => new ClassSelector(args[2]).Select(browser.Document).Select(el => el.InnerText).ToList());
 					Console.WriteLine("#" + args[1] + ": " + byId);
 					byClass.ForEach(text => Console.WriteLine("." + args[2] + ": " + text));
