@@ -17,7 +17,7 @@ namespace Tests
 			var prefix = "http://127.0.0.1:" + new Random().Next(20000, 40000) + "/";
 			listener.Prefixes.Add(prefix);
 			listener.Start();
-			Task.Run(() =>
+			_ = Task.Run(() =>
 			{
 				while (true)
 				{
@@ -58,7 +58,7 @@ namespace Tests
 			// A server that drops the connection while the body is being written.
 			var dropper = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
 			dropper.Start();
-			var dropping = Task.Run(() =>
+			_ = Task.Run(() =>
 			{
 				using (var client = dropper.AcceptTcpClient())
 				{
