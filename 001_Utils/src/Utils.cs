@@ -135,7 +135,6 @@ namespace Utils
 		/// </summary>
 		public string post_sync()
         {
-            Encoding encoding = Encoding.GetEncoding("utf-8");
             byte[] bytesToSend = Encoding.UTF8.GetBytes(jsonParam);
 
             HttpWebRequest req = WebRequest.Create(url) as HttpWebRequest;

@@ -46,7 +46,7 @@ namespace lormeTra
                 ,
                 username = userinfoApiResp.nickname
                 ,
-                sex = ((object)userinfoApiResp.sex).toEnum<Sex>()
+                sex = userinfoApiResp.sex.toEnum<Sex>()
             };
             return userinfo;
         }

@@ -38,7 +38,7 @@ namespace Services.User
                 cmd.Parameters.Add("?errorcode", MySqlDbType.Int32, ParameterDirection.Output);
 
                 cmd.ExecuteNonQuery();
-                result.errorCode = ((MySqlParameter)cmd.Parameters["?errorcode"]).Value.toInt32().Value;
+                result.errorCode = cmd.Parameters["?errorcode"].Value.toInt32().Value;
                 if (result.errorCode == -1)
                 {
                     result.isOperationSuccess = false;

@@ -102,7 +102,7 @@ namespace lormeTra.Controllers.App
                 cmd.Parameters.Add("?errorcode", MySqlDbType.Int32, ParameterDirection.Output);
 
                 cmd.ExecuteNonQuery();
-                var ret = ((MySqlParameter)cmd.Parameters["?errorcode"]).Value.toInt32().Value;
+                var ret = cmd.Parameters["?errorcode"].Value.toInt32().Value;
                 if (ret == 0)
                 {
 
