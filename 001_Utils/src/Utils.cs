@@ -54,11 +54,11 @@ namespace Utils
 			{
 				try
 				{
-					Stream newStream1 = req.EndGetResponse(resp).GetResponseStream();
+					Stream newStream = req.EndGetResponse(resp).GetResponseStream();
 					string result = string.Empty;
-					StreamReader strRead1 = new StreamReader(newStream1, Encoding.UTF8);
-					result = strRead1.ReadToEnd();
-					strRead1.Close();
+					StreamReader strRead = new StreamReader(newStream, Encoding.UTF8);
+					result = strRead.ReadToEnd();
+					strRead.Close();
 					action(result, null);
 				}
 				catch (Exception e)
@@ -109,11 +109,11 @@ namespace Utils
                             {
                                 try
                                 {
-                                    Stream stream1 = req.EndGetResponse(resp).GetResponseStream();
+                                    Stream newStream = req.EndGetResponse(resp).GetResponseStream();
                                     string result = string.Empty;
-                                    StreamReader strRead1 = new StreamReader(stream1, Encoding.UTF8);
-                                    result = strRead1.ReadToEnd();
-                                    strRead1.Close();
+                                    StreamReader strRead = new StreamReader(newStream, Encoding.UTF8);
+                                    result = strRead.ReadToEnd();
+                                    strRead.Close();
                                     action(result, null);
                                 }
                                 catch (Exception e)
@@ -302,9 +302,9 @@ namespace Utils
                     XDocument xdoc = XDocument.Load(xmlReader, LoadOptions.None);
                     // Produces one dictionary per element below the root, nested ones included, in
                     // document order. The root's own attributes are left out.
-                    var x = xdoc.Root.DescendantNodes().OfType<XElement>();
+                    var elements = xdoc.Root.DescendantNodes().OfType<XElement>();
                     dicColl = new List<Dictionary<string, string>>();
-                    foreach (XElement el in x)
+                    foreach (XElement el in elements)
                     {
                         // Get Attribute from XML Element
                         Dictionary<string, string> dic = new Dictionary<string, string>();

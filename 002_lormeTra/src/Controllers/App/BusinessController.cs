@@ -66,12 +66,12 @@ namespace lormeTra.Controllers.App
                         var index = 0;
                         imgurls.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries).ToList().ForEach(i =>
                         {
-                            var meeting = new UploadImageEntity()
+                            var image = new UploadImageEntity()
                             {
                                 imageID = imgids.Split('&')[index].toInt64().Value,
                                 ori_image_url = i
                             };
-                            biz.images.Add(meeting);
+                            biz.images.Add(image);
                             index++;
                         });
 
