@@ -4,7 +4,7 @@ using Utils;
 
 namespace UtilsExample
 {
-	// Calls each helper of 001_Utils with the command line's inputs and prints what it returns.
+	// Calls each helper of Utils with the command line's inputs and prints what it returns.
 	// Usage: UtilsExample.exe <url> <image file> <xml text>
 	class Program
 	{
